@@ -215,6 +215,14 @@ public class GameManager : Singleton<GameManager>
 
 	public void		PopUp(Avatar speaker, string message)
 	{
+		var		bubleGO = Instantiate(BublePrefab);
+		var		buble = bubleGO.GetComponent<UIBuble>();
+
+		buble.Set(message, speaker);
+
+		UIHorde.Instance.SetBuble(buble);
+
+		bubleGO.transform.SetParent(MainCanvas);
 	}
 
 	public void 	GameOver()
