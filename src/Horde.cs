@@ -205,7 +205,7 @@ public class Horde : Singleton<Horde>
 		}
 	}
 		
-	private void	Camp()
+	public void	Camp()
 	{
         if (IsCamping)
 		{
@@ -239,6 +239,7 @@ public class Horde : Singleton<Horde>
 		// The totem is built even when tools are short; only the cost is skipped.
 		if (CurrentTools >= _totemCost)
 			CurrentTools -= _totemCost;
+		UIRessources.Instance.ToolsCount.text = CurrentTools.ToString();
 		
 		var		totem = Instantiate(_totem, transform.position, transform.rotation) as GameObject;
 		totem.transform.SetParent(GameObject.Find("Premier Plan").transform);

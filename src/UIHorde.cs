@@ -29,6 +29,9 @@ public class UIHorde : Singleton<UIHorde>
 		_rect = GetComponent<RectTransform>();
 
 		Horde.Instance.OnMemberLost += MemberLost;
+
+		_campButton.onClick.AddListener(Horde.Instance.Camp);
+		_totemButton.onClick.AddListener(Horde.Instance.BuildTotem);
 	}
 
 	void MemberLost(Avatar item)
