@@ -132,7 +132,7 @@ public class Horde : Singleton<Horde>
 		// which is how starvation kills.
 		if (CurrentSupply <= 0)
 		{
-			foreach (var member in Members)
+			foreach (var member in Members.ToArray())
 			{
 				member.ReceiveDamages(_supplyConsumptionAmount);
 			}
