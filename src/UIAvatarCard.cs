@@ -38,6 +38,9 @@ public class UIAvatarCard : MonoBehaviour
 		_name.text = target.Surname;
 		_description.text = target.Description;
 
+		OnHealthChanged(0);
+		target.OnValueChanged += OnHealthChanged;
+
 		// Sacrifice deals 5 damage per click instead of calling Sacrifice. Calling Set twice adds
 		// a second listener.
 		_sacrifice.onClick.AddListener(() => _target.ReceiveDamages(5));
@@ -46,5 +49,7 @@ public class UIAvatarCard : MonoBehaviour
 
 	private void OnHealthChanged(int value)
 	{
+		_health.text = _target.CurrentLife.ToString();
+		_healthBar.Set(_target.GetPercentLife());
 	}
 }
