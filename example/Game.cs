@@ -12,6 +12,8 @@ using UnityEngine.UI;
 public static class Game
 {
 	public const	float	FrameTime = 0.05f;
+	/// <summary>A click or a press lasts two frames, so that what it opens has started.</summary>
+	public const	float	ClickTime = 2 * FrameTime;
 
 	public static void	Main()
 	{
@@ -161,13 +163,13 @@ public static class Game
 		else if (verb == "click" && numbers.Length == 2 && !numbers.Any(float.IsNaN))
 		{
 			Input.Click(new Vector3(numbers[0], numbers[1], 0));
-			Run(FrameTime);
+			Run(ClickTime);
 		}
 		else if (verb == "press" && words.Length == 2)
 		{
 			if (!Press(words[1]))
 				return "nothing to press: " + words[1];
-			Run(FrameTime);
+			Run(ClickTime);
 		}
 		else
 			return "unknown or malformed command: " + command;
