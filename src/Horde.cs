@@ -202,6 +202,7 @@ public class Horde : Singleton<Horde>
 		{
 			GameManager.Instance.GameOver();
 			UIHorde.Instance.Close();
+			_isOpen = false;
 		}
 	}
 		
@@ -210,6 +211,7 @@ public class Horde : Singleton<Horde>
         if (IsCamping)
 		{
             UIHorde.Instance.Close();
+            _isOpen = false;
             IsCamping = false;
             gameObject.transform.FindChild("Campement").GetComponent<Animator>().SetBool("isShow", false);
         }
