@@ -320,6 +320,8 @@ public class JobTests
 		Game.Do("press Camp");
 		Assert.False(Horde.IsCamping || Shown("Campement"));
 		Assert.Equal(0, UIHorde.Instance.transform.localScale.x);
+		Game.Do("click 400 300");
+		Assert.Equal(5, Grid.childCount);
 		Horde.Camp();
 		Horde.Camp();
 		Horde.Camp();
