@@ -46,9 +46,13 @@ public class UIAvatar : MonoBehaviour
 
 		_healthBar.Set(target.GetPercentLife());
 
-		// The handler is never removed, so the avatar keeps a reference to this row after it is
-		// destroyed.
+		// The handler is removed when this row is destroyed.
 		target.OnValueChanged += HealthChanged;
+	}
+
+	private void	OnDestroy()
+	{
+		Target.OnValueChanged -= HealthChanged;
 	}
 
 	private void	HealthChanged(int val)

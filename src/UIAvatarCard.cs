@@ -47,6 +47,11 @@ public class UIAvatarCard : MonoBehaviour
 		
 	}
 
+	private void OnDestroy()
+	{
+		_target.OnValueChanged -= OnHealthChanged;
+	}
+
 	private void OnHealthChanged(int value)
 	{
 		_health.text = _target.CurrentLife.ToString();

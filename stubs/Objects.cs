@@ -38,7 +38,7 @@ namespace UnityEngine
 			return GameObject.Live().SelectMany(g => g.components).OfType<T>().ToArray();
 		}
 
-		/// <summary>Removes an object with its children; a destroyed object equals null.</summary>
+		/// <summary>Removes an object with its children, sending OnDestroy to their scripts in the scene; a destroyed object equals null.</summary>
 		public static void	Destroy(Object o)
 		{
 			if (!o)
@@ -51,6 +51,9 @@ namespace UnityEngine
 				return;
 			}
 			var g = (GameObject)o;
+			if (!g.transform.root.gameObject.prefab)
+				foreach (var s in g.components.OfType<MonoBehaviour>().ToArray())
+					Engine.Send(s, "OnDestroy");
 			foreach (var child in g.transform.children.ToArray())
 				Destroy(child.gameObject);
 			foreach (var comp in g.components)

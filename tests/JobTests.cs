@@ -238,6 +238,7 @@ public class JobTests
 		Game.Do("click 400 300");
 		Assert.Equal(0, UIHorde.Instance.transform.localScale.x);
 		Assert.Equal(0, Grid.childCount);
+		Assert.All(Horde.Members, m => Assert.Null(m.OnValueChanged));
 	}
 
 	[Fact]
@@ -276,6 +277,7 @@ public class JobTests
 		Game.Do("press 1");
 		card = UnityEngine.Object.FindObjectsOfType<UIAvatarCard>().Single();
 		Assert.Equal("Amon", Text(card, "Name"));
+		Assert.Single(medic.OnValueChanged.GetInvocationList());
 		Assert.False(card.transform.FindChild("Icon").gameObject.activeSelf);
 		GameManager.Instance.PopUp(null, "Sand ahead");
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<UIAvatarCard>());
