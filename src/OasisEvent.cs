@@ -32,7 +32,8 @@ public class OasisEvent : GameEvent
 			Avatar cookR = Horde.Instance.Members[Random.Range(0, Horde.Instance.Members.Count)];
 			GameManager.Instance.PopUp(cookR, "This oasis is a horn of plenty, you find more supplies than you expected.");
 		}
-		Tic();
+		if (_addedSuppy < (cook != null ? _supplyMax * _cookModifier : _supplyMax))
+			Tic();
 	}
 
 	protected override void OnTriggerStay(Collider other)

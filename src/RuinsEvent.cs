@@ -17,7 +17,8 @@ public class RuinsEvent : GameEvent
 	protected override void OnTriggerEnter(Collider other)
 	{
         _startTime = Time.time;
-		Tic();
+		if (_addedFavor < _favorMax)
+			Tic();
 	}
 
 	protected override void OnTriggerStay(Collider other)

@@ -31,7 +31,8 @@ public class WreckEvent : GameEvent
 		// Looked up after the popup, on entry only; an engineer lost while inside still boosts
 		// this visit.
 		engineer = Horde.Instance.Members.Find(x => x.Type == EAvatarType.Engineer);
-		Tic();
+		if (_addedTools < (engineer != null ? _toolsMax * _engineerModifier : _toolsMax))
+			Tic();
 	}
 
 	protected override void OnTriggerStay(Collider other)

@@ -194,6 +194,10 @@ public class JobTests
 		var wreck = Visit("_wreckPrefab");
 		Assert.Equal(6, Gained(() => Horde.CurrentTools, 5));
 		Assert.StartsWith("This spaceship wreck", Text(UnityEngine.Object.FindObjectsOfType<UIBuble>().Single(), "Message"));
+		wreck.transform.position += new Vector3(5, 0, 0);
+		Game.Run(Game.FrameTime);
+		wreck.transform.position = Horde.transform.position;
+		Assert.Equal(0, Gained(() => Horde.CurrentTools, 1));
 
 		Member(EAvatarType.Engineer).ReceiveDamages(100);
 		Horde.BuildTotem();
