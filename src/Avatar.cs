@@ -37,9 +37,7 @@ public class Avatar : MonoBehaviour
 	public int		GetPercentLife()
 	{
 		// InverseLerp clamps to 0..1, so the result is 0..100; e.g. 30 of 120 life gives 25.
-		int		val = (int)(Mathf.InverseLerp(0, _maxLife, CurrentLife) * 100);
-
-		return val;
+		return (int)(Mathf.InverseLerp(0, _maxLife, CurrentLife) * 100);
 	}
 	
 	/// <summary>

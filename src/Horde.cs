@@ -243,20 +243,17 @@ public class Horde : Singleton<Horde>
 			CurrentTools -= _totemCost;
 		UIRessources.Instance.ToolsCount.text = CurrentTools.ToString();
 		
-		var		totem = Instantiate(_totem, transform.position, transform.rotation) as GameObject;
+		var		totem = Instantiate(_totem, transform.position, transform.rotation);
 		totem.transform.SetParent(GameObject.Find("Premier Plan").transform);
 	}
 
 	public void 	OnClick()
 	{
-		// Since toOpen is always true, the branches reduce to toggling the panel on _isOpen.
-		const bool	toOpen = true;
-
 		if (!_isOpen)
 		{
 			_uiHorde.Open();
 		}
-		else if (_isOpen == toOpen)
+		else
 		{
 			_uiHorde.Close();
 		}

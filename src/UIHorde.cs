@@ -56,7 +56,7 @@ public class UIHorde : Singleton<UIHorde>
 	{
 		foreach (var member in Horde.Instance.Members)
 	    {
-			var	avatarGO = Instantiate(_avatarPrefab) as GameObject;
+			var	avatarGO = Instantiate(_avatarPrefab);
 	        var avatar = avatarGO.GetComponent<UIAvatar>();
 
 	        avatar.Set(member);
