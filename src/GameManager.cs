@@ -83,7 +83,7 @@ public class GameManager : Singleton<GameManager>
 
 		// Casts forward from the mouse point in world space; only a hit on the horde's collider
 		// opens or closes its panel.
-		if (Input.GetButtonDown("Fire1") && Physics.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector3.forward, out hitInfo) && hitInfo.collider == Horde.Instance.Collider2D)
+		if (Input.GetButtonDown("Fire1") && Physics.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector3.forward, out hitInfo) && hitInfo.collider == Horde.Instance.Collider)
 		{
 			ClickHorde();
 		}

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class Horde : Singleton<Horde>
 {
 	public	List<Avatar>	Members { get; private set; }
-	public	BoxCollider		Collider2D { get; private set; }
+	public	BoxCollider		Collider { get; private set; }
 
 	[SerializeField]
 	private int				_walkingSpeed;
@@ -54,7 +54,7 @@ public class Horde : Singleton<Horde>
 
 	private void	Start()
 	{
-		Collider2D = GetComponent<BoxCollider>();
+		Collider = GetComponent<BoxCollider>();
 
 		Members = new List<Avatar>();
 
