@@ -15,7 +15,7 @@ public class OasisEvent : GameEvent
 				EDecorType	type;
 
 	// Privates
-	private		int			_addedSuppy = 0;
+	private		int			_addedSupply = 0;
 
 	private Avatar  cook;
 
@@ -29,10 +29,10 @@ public class OasisEvent : GameEvent
 		if (GameManager.Instance.FirstOasis)
 		{
 		 	GameManager.Instance.FirstOasis = false;
-			Avatar cookR = Horde.Instance.Members[Random.Range(0, Horde.Instance.Members.Count)];
-			GameManager.Instance.PopUp(cookR, "This oasis is a horn of plenty, you find more supplies than you expected.");
+			Avatar speaker = Horde.Instance.Members[Random.Range(0, Horde.Instance.Members.Count)];
+			GameManager.Instance.PopUp(speaker, "This oasis is a horn of plenty, you find more supplies than you expected.");
 		}
-		if (_addedSuppy < (cook != null ? _supplyMax * _cookModifier : _supplyMax))
+		if (_addedSupply < (cook != null ? _supplyMax * _cookModifier : _supplyMax))
 			Tic();
 	}
 
@@ -44,7 +44,7 @@ public class OasisEvent : GameEvent
 
 		// The cap is checked before a tic, so the last tic can overshoot it; the Horde clamps the
 		// actual supply.
-		if (Time.time - _lastTic > _ticDelay && _addedSuppy < supMax)
+		if (Time.time - _lastTic > _ticDelay && _addedSupply < supMax)
 		{
 			Tic();
 		}
@@ -57,6 +57,6 @@ public class OasisEvent : GameEvent
 		int currentSupply = cook != null ? _supplyValue * _cookModifier : _supplyValue;
 
 		Horde.Instance.ChangeSupply(currentSupply);
-		_addedSuppy += currentSupply;
+		_addedSupply += currentSupply;
 	}
 }

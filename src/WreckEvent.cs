@@ -24,8 +24,8 @@ public class WreckEvent : GameEvent
 		 	GameManager.Instance.FirstWreck = false;
 			// Picks any member as speaker; Random.Range with int bounds excludes the count, so the
 			// index stays valid.
-			Avatar engineerR = Horde.Instance.Members[Random.Range(0, Horde.Instance.Members.Count)];
-			GameManager.Instance.PopUp(engineerR, "This spaceship wreck could be useful. You collected some material which can be used to build a shelter.");
+			Avatar speaker = Horde.Instance.Members[Random.Range(0, Horde.Instance.Members.Count)];
+			GameManager.Instance.PopUp(speaker, "This spaceship wreck could be useful. You collected some material which can be used to build a shelter.");
 		}
 			
 		// Looked up after the popup, on entry only; an engineer lost while inside still boosts
